@@ -94,23 +94,20 @@ namespace update.Download
 			{
 				LabelRate.Text = this.rates + "%";
 				DownloadRate.Percentage = Convert.ToInt32(this.rates);
-				if (rates == "100")
+				if (!updateresult)
+				{
+					timer1.Stop();
+					label3.Text = "更新文件失败，请重新更新！！！";
+					LabelRate.Text = "0%";
+                    pictureBox1.Visible = true;
+                    DownloadRate.Percentage = 0;
+				}
+				else if (rates == "100")
 				{
 					timer1.Stop();
 					timer1.Dispose();
 					label3.Text = "安装完成，即将重启程序(5s)";
 					InitTimer();
-				}
-				else
-				{
-					if (!updateresult)
-					{
-						timer1.Stop();
-						label3.Text = "更新文件失败，请重新更新！！！";
-						LabelRate.Text = "0%";
-                        pictureBox1.Visible = true;
-                        DownloadRate.Percentage = 0;
-					}
 				}
 			}
 			catch (Exception)

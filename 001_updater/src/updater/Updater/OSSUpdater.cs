@@ -150,10 +150,11 @@ namespace updater.Updater {
             var fileNameList = new List<string>();
             try {
                 string nextVersionNo = GetNextVersionNo(versionNo);
+                string marker = string.Format("{0}/" + nextVersionNo, Program.VersionFile);
                 ObjectListing objectListing = null;
                 do {
                     ListObjectsRequest listObjectsRequest = new ListObjectsRequest(_bucketName) {
-                        Marker = string.Format("{0}/" + nextVersionNo, Program.VersionFile),
+                        Marker = marker,
                         MaxKeys = 100,
                         //这下面是目录筛选
                         //限定此次返回Object的最大数,可理解为每页Object的显示的数量（不设定会有缺省值)
@@ -177,7 +178,7 @@ namespace updater.Updater {
                         }
 
                     }
-                    nextVersionNo = objectListing.NextMarker;
+                    marker = objectListing.NextMarker;
                 } while (objectListing.IsTruncated);
             } catch (System.Exception e) {
                 Logger.WriteLog(e.StackTrace);
