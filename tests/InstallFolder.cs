@@ -1,0 +1,75 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using Xunit;
+
+/// <summary>
+/// A new install folder of update.exe: the test build's own files, which hold update.exe and what
+/// it loads, with config.ini. Programs start there as update.exe's users start them, under mono,
+/// with stubs/ on PATH, MONO_IOMAP=all and a display from the test command's environment.
+/// </summary>
+internal sealed class InstallFolder : IDisposable
+{
+    private readonly string _path = Path.Combine(Path.GetTempPath(), "update-" + Guid.NewGuid().ToString("N"));
+
+    public InstallFolder()
+    {
+        Directory.CreateDirectory(_path);
+        foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory))
+        {
+            File.Copy(file, PathOf(Path.GetFileName(file)));
+        }
+    }
+
+    public void Dispose()
+    {
+        Directory.Delete(_path, true);
+    }
+
+    public string PathOf(string name)
+    {
+        return Path.Combine(_path, name);
+    }
+
+    public void Write(string name, string text)
+    {
+        Directory.CreateDirectory(Path.GetDirectoryName(PathOf(name)));
+        File.WriteAllText(PathOf(name), text);
+    }
+
+    public Process Start(string fileName, string arguments)
+    {
+        var info = new ProcessStartInfo(fileName, arguments) { WorkingDirectory = _path, UseShellExecute = false, RedirectStandardError = true };
+        return Process.Start(info);
+    }
+
+    /// <summary>
+    /// Runs a static method of UpdaterClassTests in a process of its own started from this
+    /// folder, so that Application.StartupPath, where the updater keeps config.ini and its cache,
+    /// is this folder.
+    /// </summary>
+    public void RunScenario(string name)
+    {
+        using (Process scenario = Start("mono", "Tests.exe " + name))
+        {
+            string errors = scenario.StandardError.ReadToEnd();
+            scenario.WaitForExit();
+            Assert.True(scenario.ExitCode == 0, errors);
+        }
+    }
+
+    private static int Main(string[] args)
+    {
+        try
+        {
+            typeof(UpdaterClassTests).GetMethod(args[0], BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+            return 0;
+        }
+        catch (TargetInvocationException e)
+        {
+            Console.Error.WriteLine(e.InnerException);
+            return 1;
+        }
+    }
+}
