@@ -98,12 +98,14 @@ int GetPrivateProfileString(const char *section, const char *key, const char *de
         trim(&value, &end);
     }
     length = end - value < size - 1 ? end - value : size - 1;
-    if (size > 0) {
-        memcpy(retval, value, length > 0 ? length : 0);
-        retval[length > 0 ? length : 0] = '\0';
+    if (length < 0)
+        length = 0;
+    else {
+        memcpy(retval, value, length);
+        retval[length] = '\0';
     }
     free(text);
-    return length > 0 ? length : 0;
+    return length;
 }
 
 long WritePrivateProfileString(const char *section, const char *key, const char *val, const char *path)

@@ -38,9 +38,9 @@ internal sealed class InstallFolder : IDisposable
         File.WriteAllText(PathOf(name), text);
     }
 
-    public Process Start(string fileName, string arguments)
+    public Process Start(string fileName, string arguments, bool readErrors = false)
     {
-        var info = new ProcessStartInfo(fileName, arguments) { WorkingDirectory = _path, UseShellExecute = false, RedirectStandardError = true };
+        var info = new ProcessStartInfo(fileName, arguments) { WorkingDirectory = _path, UseShellExecute = false, RedirectStandardError = readErrors };
         return Process.Start(info);
     }
 
@@ -51,7 +51,7 @@ internal sealed class InstallFolder : IDisposable
     /// </summary>
     public void RunScenario(string name)
     {
-        using (Process scenario = Start("mono", "Tests.exe " + name))
+        using (Process scenario = Start("mono", "Tests.exe " + name, true))
         {
             string errors = scenario.StandardError.ReadToEnd();
             scenario.WaitForExit();
