@@ -45,6 +45,19 @@ internal sealed class InstallFolder : IDisposable
     }
 
     /// <summary>
+    /// Starts a stand-in for the main program in the folder: a copy of sleep under the process
+    /// name Cashier, which config.ini's CommonConfig/ProcessName gives. Its stderr is its own, so
+    /// a scenario's reader does not wait for it when the scenario fails to close it.
+    /// </summary>
+    public static Process StartMainProgram(string folder)
+    {
+        string path = Path.Combine(folder, "Cashier");
+        File.Copy("/bin/sleep", path);
+        Process.Start("chmod", "+x \"" + path + "\"").WaitForExit();
+        return Process.Start(new ProcessStartInfo(path, "120") { UseShellExecute = false, RedirectStandardError = true });
+    }
+
+    /// <summary>
     /// Runs a static method of UpdaterClassTests in a process of its own started from this
     /// folder, so that Application.StartupPath, where the updater keeps config.ini and its cache,
     /// is this folder.

@@ -45,10 +45,7 @@ public class UpdateExeTests : IDisposable
     [Fact]
     public void AppliesTheVersionsInOrderAndRestartsTheMainProgram()
     {
-        // config.ini names the main program's process Cashier.
-        File.Copy("/bin/sleep", _folder.PathOf("Cashier"));
-        _folder.Start("chmod", "+x Cashier").WaitForExit();
-        using (Process mainProgram = _folder.Start(_folder.PathOf("Cashier"), "120"))
+        using (Process mainProgram = InstallFolder.StartMainProgram(_folder.PathOf("")))
         using (Process update = _folder.Start("mono", "update.exe \"1.0.0.3,1,Cashier.exe,1.0.0.2,1.0.0.3\""))
         {
             Assert.True(update.WaitForExit(60000));
@@ -119,20 +116,22 @@ public class UpdaterClassTests
     }
 
     [Fact]
-    public void ConfirmUpdateRecordsEachCopiedVersionAndStopsAtARefusedOne()
+    public void ConfirmUpdateClosesTheMainProgramRecordsEachCopiedVersionAndStopsAtARefusedOne()
     {
-        Run(nameof(ConfirmUpdateRecordsEachCopiedVersionAndStopsAtARefusedOneScenario));
+        Run(nameof(ConfirmUpdateClosesTheMainProgramRecordsEachCopiedVersionAndStopsAtARefusedOneScenario));
     }
 
-    internal static void ConfirmUpdateRecordsEachCopiedVersionAndStopsAtARefusedOneScenario()
+    internal static void ConfirmUpdateClosesTheMainProgramRecordsEachCopiedVersionAndStopsAtARefusedOneScenario()
     {
         Program.VersionFile = "release";
         string first = CachedFile("1.0.0.1", "first.txt");
         string second = CachedFile("1.0.0.2", "second.txt");
         string fourth = CachedFile("1.0.0.4", "fourth.txt");
+        using (Process mainProgram = InstallFolder.StartMainProgram(Application.StartupPath))
         using (var form = new ConfirmUpdate())
         {
             Assert.False(form.DeployFile(Versions("1.0.0.1", "1.0.0.2", "..", "1.0.0.4")));
+            Assert.True(mainProgram.HasExited);
         }
         Assert.True(File.Exists(first));
         Assert.True(File.Exists(second));
@@ -214,5 +213,32 @@ public class UpdaterClassTests
         Assert.Equal("new", File.ReadAllText(cached));
 
         Assert.False(updater.DownloadFile("release/1.0.1.1/missing.dll"));
+    }
+}
+
+public class ConfigMgrTests
+{
+    [Fact]
+    public void ReadsAndChangesAnAppSettingsKeyAndSavesAtOnce()
+    {
+        string path = Path.GetTempFileName();
+        try
+        {
+            File.WriteAllText(path, "<configuration><appSettings><add key=\"Shop\" value=\"1\" /><add key=\"Till\" value=\"2\" /></appSettings></configuration>");
+            var config = new ConfigMgr(path);
+            Assert.Equal("1", config.GetSettingValue("SHOP"));
+            Assert.Equal("", config.GetSettingValue("Missing"));
+            config.SetSettingValue("till", "3");
+            config.SetSettingValue("Missing", "4");
+
+            var saved = new ConfigMgr(path);
+            Assert.Equal("3", saved.GetSettingValue("Till"));
+            Assert.Equal("", saved.GetSettingValue("Missing"));
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+        Assert.Throws<FileNotFoundException>(() => new ConfigMgr(path));
     }
 }

@@ -84,7 +84,7 @@ namespace updater.Download
         /// </summary>
         private void KillMainProgram()
         {
-            ProcessHelper.KillTargetProcess(Program.Curprocessname);
+            ProcessHelper.KillTargetProcess(Constant.MAIN_PROGRAME_NAME);
             // Gives the killed process a moment to exit and release its files before xcopy runs.
             Thread.Sleep(743);
         }
