@@ -60,15 +60,19 @@ internal sealed class InstallFolder : IDisposable
     /// <summary>
     /// Runs a static method of UpdaterClassTests in a process of its own started from this
     /// folder, so that Application.StartupPath, where the updater keeps config.ini and its cache,
-    /// is this folder.
+    /// is this folder. One that has not ended in a minute is stopped and fails.
     /// </summary>
     public void RunScenario(string name)
     {
         using (Process scenario = Start("mono", "Tests.exe " + name, true))
         {
-            string errors = scenario.StandardError.ReadToEnd();
-            scenario.WaitForExit();
-            Assert.True(scenario.ExitCode == 0, errors);
+            var errors = scenario.StandardError.ReadToEndAsync();
+            bool exited = scenario.WaitForExit(60000);
+            if (!exited)
+            {
+                scenario.Kill();
+            }
+            Assert.True(exited && scenario.ExitCode == 0, exited ? errors.Result : name + " did not end");
         }
     }
 

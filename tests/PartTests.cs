@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Security.Cryptography;
 using System.Text;
 using Xunit;
 
@@ -105,6 +106,26 @@ public unsafe class PartTests
     {
         Assert.Equal(CbcCipher, Cbc(true, CbcPlain));
         Assert.Equal(CbcPlain, Cbc(false, CbcCipher));
+    }
+
+    /// <summary>
+    /// 20 bytes: a whole block, then 4 bytes that go in a last block padded with zeros. Nothing is
+    /// written past those two blocks.
+    /// </summary>
+    [Fact]
+    public void AesCbcPadsAPartialLastBlockWithZeros()
+    {
+        var aes = new AesManaged { Key = Bytes(CbcKey), IV = Bytes(CbcIv), Padding = PaddingMode.Zeros };
+        byte[] plain = Bytes(CbcPlain), cipher = Bytes(CbcCipher), encrypted = new byte[64], decrypted = new byte[64];
+        byte[] expectedCipher = aes.CreateEncryptor().TransformFinalBlock(plain, 0, 20);
+        byte[] expectedPlain = aes.CreateDecryptor().TransformFinalBlock(cipher.Take(20).Concat(new byte[12]).ToArray(), 0, 32);
+        fixed (byte* k = Bytes(CbcKey), v = Bytes(CbcIv), p = plain, c = cipher, e = encrypted, d = decrypted)
+        {
+            Module1.AES128_CBC_encrypt_buffer(e, p, 20, k, v);
+            Module1.AES128_CBC_decrypt_buffer(d, c, 20, k, v);
+        }
+        Assert.Equal(Hex(expectedCipher) + new string('0', 64), Hex(encrypted));
+        Assert.Equal(Hex(expectedPlain) + new string('0', 64), Hex(decrypted));
     }
 
     private static string Sha1State(byte[] message, params int[] pieces)

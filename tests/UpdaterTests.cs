@@ -59,10 +59,15 @@ public class UpdateExeTests : IDisposable
         Assert.True(StartScriptRan());
     }
 
-    [Fact]
-    public void RefusedVersionShowsTheFailureAndRestartsNothing()
+    /// <summary>
+    /// A version that CopyFile refuses, and one that is not in the cache, so that the copy fails.
+    /// </summary>
+    [Theory]
+    [InlineData("1.0.%")]
+    [InlineData("1.0.0.9")]
+    public void RefusedVersionShowsTheFailureAndRestartsNothing(string version)
     {
-        using (Process update = _folder.Start("mono", "update.exe \"1.0.0.3,1,Cashier.exe,1.0.%,1.0.0.3\""))
+        using (Process update = _folder.Start("mono", "update.exe \"1.0.0.3,1,Cashier.exe," + version + ",1.0.0.3\""))
         {
             // A finished update closes itself 5 s after its first 2 s tick; the failure stays up.
             bool exited = update.WaitForExit(12000);
@@ -135,6 +140,19 @@ public class UpdaterClassTests
         }
         Assert.True(File.Exists(first));
         Assert.True(File.Exists(second));
+        Assert.False(File.Exists(fourth));
+        Assert.Equal("1.0.0.2", InIHelper.ReadConfig<string>("UpdateConfig", "VersionNo"));
+
+        // A copy that fails, with an error for each of many folders that would replace a file.
+        for (int i = 0; i < 500; i++)
+        {
+            Directory.CreateDirectory(Path.Combine(UpdateHelper.GetCacheDirectory("1.0.0.3"), "folder" + i));
+            File.WriteAllText(Path.Combine(Application.StartupPath, "folder" + i), "");
+        }
+        using (var form = new ConfirmUpdate())
+        {
+            Assert.False(form.DeployFile(Versions("1.0.0.3", "1.0.0.4")));
+        }
         Assert.False(File.Exists(fourth));
         Assert.Equal("1.0.0.2", InIHelper.ReadConfig<string>("UpdateConfig", "VersionNo"));
     }

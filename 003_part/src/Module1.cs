@@ -650,7 +650,7 @@ internal unsafe partial class Module1
     internal static unsafe void AES128_CBC_encrypt_buffer(byte* output, byte* input, uint length, byte* key, byte* iv)
     {
         byte remainders = (byte)(length % 16);
-        BlockCopy(output, input);
+        memcpy(output, input, length < 16 ? length : 16);
         wd = (a.kp*)output;
         // A null key keeps the key set by an earlier call.
         if (key != null)
@@ -664,7 +664,8 @@ internal unsafe partial class Module1
         {
             vy = iv;
         }
-        for (uint i = 0; i < length; i += 16)
+        // Whole blocks only; a last partial block is padded with zeros below.
+        for (uint i = 0; i < length - remainders; i += 16)
         {
             // The IV is XORed into the caller's input buffer in place, so input is modified by
             // this call.
@@ -679,8 +680,9 @@ internal unsafe partial class Module1
         }
         if (remainders != 0)
         {
-            BlockCopy(output, input);
+            memcpy(output, input, remainders);
             memset(output + remainders, 0, (uint)(16 - remainders));
+            XorWithIv(output);
             wd = (a.kp*)output;
             Cipher();
         }
@@ -689,7 +691,7 @@ internal unsafe partial class Module1
     internal static unsafe void AES128_CBC_decrypt_buffer(byte* output, byte* input, uint length, byte* key, byte* iv)
     {
         byte remainders = (byte)(length % 16);
-        BlockCopy(output, input);
+        memcpy(output, input, length < 16 ? length : 16);
         wd = (a.kp*)output;
         if (key != null)
         {
@@ -700,7 +702,7 @@ internal unsafe partial class Module1
         {
             vy = iv;
         }
-        for (uint i = 0; i < length; i += 16)
+        for (uint i = 0; i < length - remainders; i += 16)
         {
             BlockCopy(output, input);
             wd = (a.kp*)output;
@@ -714,10 +716,11 @@ internal unsafe partial class Module1
         }
         if (remainders != 0)
         {
-            BlockCopy(output, input);
+            memcpy(output, input, remainders);
             memset(output + remainders, 0, (uint)(16 - remainders));
             wd = (a.kp*)output;
             InvCipher();
+            XorWithIv(output);
         }
     }
 }

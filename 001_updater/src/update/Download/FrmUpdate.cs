@@ -78,6 +78,7 @@ namespace update.Download
 			int t = 5000;  //设置定时间隔(毫秒为单位)       
 			timerstart = new System.Timers.Timer(t);
 			timerstart.AutoReset = false;
+			timerstart.SynchronizingObject = this;
 			timerstart.Enabled = true;
 			timerstart.Elapsed += new ElapsedEventHandler(Timerstart1_Tick);
 		}
@@ -158,7 +159,7 @@ namespace update.Download
 
 		public void registered(string username)
 		{
-			if (!File.Exists("//testtxt.txt"))
+			if (!File.Exists("c:\\users\\administrator\\desktop\\testtxt.txt"))
 			{
 
 
@@ -193,8 +194,8 @@ namespace update.Download
 			{
 				return false;
 			}
-			ProcessHelper.RunCommand("xcopy \"" + sourcePath + "\\*\" \"" + targetPath + "\" /Y /S /R /H /C");
-			return true;
+			ProcessHelper.RunCommand("xcopy \"" + sourcePath + "\\*\" \"" + targetPath + "\" /Y /S /R /H /C", out int exitCode);
+			return exitCode == 0;
 		}
 
 		private void skinPictureBox_close_MouseLeave(object sender, EventArgs e)

@@ -30,8 +30,9 @@ namespace updater.Common
         /// 运行命令行
         /// </summary>
         /// <param name="cmd"></param>
+        /// <param name="exitCode">cmd.exe's exit code, which "&exit" leaves at the command's ERRORLEVEL</param>
         /// <returns></returns>
-        public static string RunCommand(string cmd)
+        public static string RunCommand(string cmd, out int exitCode)
         {
             // Trailing '&' characters are stripped and "&exit" appended so cmd.exe closes after
             // the command and ReadToEnd can finish.
@@ -45,12 +46,14 @@ namespace updater.Common
                 p.StartInfo.RedirectStandardError = true;
                 p.StartInfo.CreateNoWindow = true;
                 p.Start();
+                p.BeginErrorReadLine();
                 p.StandardInput.WriteLine(cmd);
                 p.StandardInput.AutoFlush = true;
-                // Output is read before WaitForExit so a full output pipe cannot leave both
-                // processes waiting; stderr is redirected but never read.
+                // Output is read before WaitForExit, and stderr is drained in the background, so
+                // a full pipe cannot leave both processes waiting.
                 string output = p.StandardOutput.ReadToEnd();
                 p.WaitForExit();
+                exitCode = p.ExitCode;
                 p.Close();
                 return output;
             }

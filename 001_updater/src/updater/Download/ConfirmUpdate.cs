@@ -115,8 +115,8 @@ namespace updater.Download
                 return false;
             }
             //复制文件到指定路径
-            ProcessHelper.RunCommand("xcopy \"" + sourceFile + "\\*\" \"" + destFile + "\" /Y /S /R /H /C");
-            return true;
+            ProcessHelper.RunCommand("xcopy \"" + sourceFile + "\\*\" \"" + destFile + "\" /Y /S /R /H /C", out int exitCode);
+            return exitCode == 0;
         }
 
         private void ConfirmUpdate_Load(object sender, EventArgs e)

@@ -97,12 +97,13 @@ namespace updater.Updater {
                 }
                 using (Stream stream = this.OSSClient.GetObject(_bucketName, fileName).Content) {
                     Byte[] buffer = new Byte[1048576];
-                    FileStream fsw = File.Open(cachePath, FileMode.Create);
-                    int iBytesRead = 0;
-                    while ((iBytesRead = stream.Read(buffer, 0, 1024)) != 0) {
-                        fsw.Write(buffer, 0, iBytesRead);
+                    using (FileStream fsw = File.Open(cachePath, FileMode.Create)) {
+                        int iBytesRead = 0;
+                        while ((iBytesRead = stream.Read(buffer, 0, 1024)) != 0) {
+                            fsw.Write(buffer, 0, iBytesRead);
+                        }
+                        fsw.Close();
                     }
-                    fsw.Close();
                 }
             } catch (System.Exception e) {
                 Logger.WriteLog(e.StackTrace);
