@@ -144,9 +144,10 @@ public class UpdaterClassTests
         Assert.Equal("1.0.0.2", InIHelper.ReadConfig<string>("UpdateConfig", "VersionNo"));
 
         // A copy that fails, with an error for each of many folders that would replace a file.
+        string failing = UpdateHelper.GetCacheDirectory("1.0.0.3");
         for (int i = 0; i < 500; i++)
         {
-            Directory.CreateDirectory(Path.Combine(UpdateHelper.GetCacheDirectory("1.0.0.3"), "folder" + i));
+            Directory.CreateDirectory(Path.Combine(failing, "folder" + i));
             File.WriteAllText(Path.Combine(Application.StartupPath, "folder" + i), "");
         }
         using (var form = new ConfirmUpdate())
