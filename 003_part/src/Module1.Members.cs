@@ -7,9 +7,9 @@ internal unsafe partial class Module1
     /// The AES state, key and IV: the 16-byte block being worked on, the 16-byte key, and the
     /// chaining value of CBC.
     /// </summary>
-    internal static a.kp* wd;
-    internal static byte* wc;
-    internal static byte* vy;
+    internal static a.kp* State;
+    internal static byte* Key;
+    internal static byte* Iv;
 
     private static readonly byte[] SBox =
     {
@@ -32,14 +32,14 @@ internal unsafe partial class Module1
     };
 
     /// <summary>
-    /// The eleven 16-byte round keys that api() expands from wc.
+    /// The eleven 16-byte round keys that KeyExpansion() expands from Key.
     /// </summary>
     private static readonly byte[] RoundKeys = new byte[176];
 
     /// <summary>
     /// The AES S-box (SubBytes).
     /// </summary>
-    internal static byte apg(byte value)
+    internal static byte GetSBoxValue(byte value)
     {
         return SBox[value];
     }
@@ -47,20 +47,20 @@ internal unsafe partial class Module1
     /// <summary>
     /// The inverse S-box (InvSubBytes): the input that the S-box maps to value.
     /// </summary>
-    internal static byte aph(byte value)
+    internal static byte GetSBoxInvert(byte value)
     {
         return (byte)System.Array.IndexOf(SBox, value);
     }
 
     /// <summary>
-    /// AES-128 key expansion of wc. Every fourth word takes the previous word rotated, put through
+    /// AES-128 key expansion of Key. Every fourth word takes the previous word rotated, put through
     /// the S-box and XORed with the round constant.
     /// </summary>
-    internal static void api()
+    internal static void KeyExpansion()
     {
         for (int i = 0; i < 16; i++)
         {
-            RoundKeys[i] = wc[i];
+            RoundKeys[i] = Key[i];
         }
         byte roundConstant = 1;
         for (int i = 16; i < 176; i += 4)
@@ -70,7 +70,7 @@ internal unsafe partial class Module1
                 byte temp = RoundKeys[i - 4 + j];
                 if (i % 16 == 0)
                 {
-                    temp = apg(RoundKeys[i - 4 + (j + 1) % 4]);
+                    temp = GetSBoxValue(RoundKeys[i - 4 + (j + 1) % 4]);
                     if (j == 0)
                     {
                         temp ^= roundConstant;
@@ -88,9 +88,9 @@ internal unsafe partial class Module1
     /// <summary>
     /// XORs round key round into the state.
     /// </summary>
-    internal static void apj(byte round)
+    internal static void AddRoundKey(byte round)
     {
-        byte* state = (byte*)wd;
+        byte* state = (byte*)State;
         for (int i = 0; i < 16; i++)
         {
             state[i] ^= RoundKeys[round * 16 + i];

@@ -440,12 +440,12 @@ internal unsafe partial class Module1
 
     internal static unsafe void SubBytes()
     {
-        byte* state = (byte*)wd;
+        byte* state = (byte*)State;
         for (byte i = 0; i < 4; i++)
         {
             for (byte j = 0; j < 4; j++)
             {
-                state[j * 4 + i] = apg(state[j * 4 + i]);
+                state[j * 4 + i] = GetSBoxValue(state[j * 4 + i]);
             }
         }
     }
@@ -456,7 +456,7 @@ internal unsafe partial class Module1
     /// </summary>
     internal static unsafe void ShiftRows()
     {
-        byte* state = (byte*)wd;
+        byte* state = (byte*)State;
         byte temp = state[1];
         state[1] = state[5];
         state[5] = state[9];
@@ -497,7 +497,7 @@ internal unsafe partial class Module1
 
     internal static unsafe void MixColumns()
     {
-        byte* state = (byte*)wd;
+        byte* state = (byte*)State;
         for (byte i = 0; i < 4; i++)
         {
             byte* column = state + i * 4;
@@ -518,7 +518,7 @@ internal unsafe partial class Module1
 
     internal static unsafe void InvMixColumns()
     {
-        byte* state = (byte*)wd;
+        byte* state = (byte*)State;
         for (int i = 0; i < 4; i++)
         {
             byte* column = state + i * 4;
@@ -537,12 +537,12 @@ internal unsafe partial class Module1
 
     internal static unsafe void InvSubBytes()
     {
-        byte* state = (byte*)wd;
+        byte* state = (byte*)State;
         for (byte i = 0; i < 4; i++)
         {
             for (byte j = 0; j < 4; j++)
             {
-                state[j * 4 + i] = aph(state[j * 4 + i]);
+                state[j * 4 + i] = GetSBoxInvert(state[j * 4 + i]);
             }
         }
     }
@@ -553,7 +553,7 @@ internal unsafe partial class Module1
     /// </summary>
     internal static unsafe void InvShiftRows()
     {
-        byte* state = (byte*)wd;
+        byte* state = (byte*)State;
         byte temp = state[13];
         state[13] = state[9];
         state[9] = state[5];
@@ -577,17 +577,17 @@ internal unsafe partial class Module1
     /// </summary>
     internal static void Cipher()
     {
-        apj(0);
+        AddRoundKey(0);
         for (byte round = 1; round < 10; round++)
         {
             SubBytes();
             ShiftRows();
             MixColumns();
-            apj(round);
+            AddRoundKey(round);
         }
         SubBytes();
         ShiftRows();
-        apj(10);
+        AddRoundKey(10);
     }
 
     /// <summary>
@@ -596,17 +596,17 @@ internal unsafe partial class Module1
     /// </summary>
     internal static void InvCipher()
     {
-        apj(10);
+        AddRoundKey(10);
         for (byte round = 9; round > 0; round--)
         {
             InvShiftRows();
             InvSubBytes();
-            apj(round);
+            AddRoundKey(round);
             InvMixColumns();
         }
         InvShiftRows();
         InvSubBytes();
-        apj(0);
+        AddRoundKey(0);
     }
 
     internal static unsafe void BlockCopy(byte* output, byte* input)
@@ -618,24 +618,24 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// The block is encrypted in place in output after copying. The state pointer wd and the key
-    /// pointer wc are shared statics, so calls must not interleave across threads.
+    /// The block is encrypted in place in output after copying. The State and Key pointers are
+    /// shared statics, so calls must not interleave across threads.
     /// </summary>
     internal static unsafe void AES128_ECB_encrypt(byte* input, byte* key, byte* output)
     {
         BlockCopy(output, input);
-        wd = (a.kp*)output;
-        wc = key;
-        api();
+        State = (a.kp*)output;
+        Key = key;
+        KeyExpansion();
         Cipher();
     }
 
     internal static unsafe void AES128_ECB_decrypt(byte* input, byte* key, byte* output)
     {
         BlockCopy(output, input);
-        wd = (a.kp*)output;
-        wc = key;
-        api();
+        State = (a.kp*)output;
+        Key = key;
+        KeyExpansion();
         InvCipher();
     }
 
@@ -643,7 +643,7 @@ internal unsafe partial class Module1
     {
         for (byte i = 0; i < 16; i++)
         {
-            buf[i] ^= vy[i];
+            buf[i] ^= Iv[i];
         }
     }
 
@@ -651,18 +651,18 @@ internal unsafe partial class Module1
     {
         byte remainders = (byte)(length % 16);
         memcpy(output, input, length < 16 ? length : 16);
-        wd = (a.kp*)output;
+        State = (a.kp*)output;
         // A null key keeps the key set by an earlier call.
         if (key != null)
         {
-            wc = key;
-            api();
+            Key = key;
+            KeyExpansion();
         }
-        // A null iv keeps vy from the previous call. After encryption that is the last ciphertext
+        // A null iv keeps Iv from the previous call. After encryption that is the last ciphertext
         // block, so chaining continues across calls.
         if (iv != null)
         {
-            vy = iv;
+            Iv = iv;
         }
         // Whole blocks only; a last partial block is padded with zeros below.
         for (uint i = 0; i < length - remainders; i += 16)
@@ -671,10 +671,10 @@ internal unsafe partial class Module1
             // this call.
             XorWithIv(input);
             BlockCopy(output, input);
-            wd = (a.kp*)output;
+            State = (a.kp*)output;
             Cipher();
             // The ciphertext just produced becomes the chaining value for the next block.
-            vy = output;
+            Iv = output;
             input += 16;
             output += 16;
         }
@@ -683,7 +683,7 @@ internal unsafe partial class Module1
             memcpy(output, input, remainders);
             memset(output + remainders, 0, (uint)(16 - remainders));
             XorWithIv(output);
-            wd = (a.kp*)output;
+            State = (a.kp*)output;
             Cipher();
         }
     }
@@ -692,25 +692,25 @@ internal unsafe partial class Module1
     {
         byte remainders = (byte)(length % 16);
         memcpy(output, input, length < 16 ? length : 16);
-        wd = (a.kp*)output;
+        State = (a.kp*)output;
         if (key != null)
         {
-            wc = key;
-            api();
+            Key = key;
+            KeyExpansion();
         }
         if (iv != null)
         {
-            vy = iv;
+            Iv = iv;
         }
         for (uint i = 0; i < length - remainders; i += 16)
         {
             BlockCopy(output, input);
-            wd = (a.kp*)output;
+            State = (a.kp*)output;
             InvCipher();
             XorWithIv(output);
             // The decryption chaining value is the ciphertext block just read, so the input must
             // stay unchanged until the next block is processed.
-            vy = input;
+            Iv = input;
             input += 16;
             output += 16;
         }
@@ -718,7 +718,7 @@ internal unsafe partial class Module1
         {
             memcpy(output, input, remainders);
             memset(output + remainders, 0, (uint)(16 - remainders));
-            wd = (a.kp*)output;
+            State = (a.kp*)output;
             InvCipher();
             XorWithIv(output);
         }
