@@ -189,15 +189,15 @@ public unsafe class PartTests
         {
             sbyte hex = Module1.NibbleToHexChar(nibble);
             Assert.Equal(nibble.ToString("x"), ((char)hex).ToString());
-            sbyte upper = (sbyte)Module1.ToUpperChar((com.obberex.e.ae*)null, hex);
-            Assert.Equal(nibble, Module1.HexCharToNibble((com.obberex.e.bz*)null, upper));
+            sbyte upper = (sbyte)Module1.ToUpperChar((com.obberex.e.ToUpperCharFunctor*)null, hex);
+            Assert.Equal(nibble, Module1.HexCharToNibble((com.obberex.e.HexCharToNibbleFunctor*)null, upper));
         }
     }
 
     [Fact]
     public void ToManagedStringReadsTheShortAndTheLongForm()
     {
-        std.bl shortForm;
+        std.basic_string shortForm;
         byte[] text = Encoding.ASCII.GetBytes("pay 12.50");
         Marshal.Copy(text, 0, (IntPtr)shortForm._Bx, text.Length);
         shortForm._Mysize = (nuint)text.Length;
@@ -206,7 +206,7 @@ public unsafe class PartTests
 
         const string longText = "a string longer than the sixteen bytes held in place";
         IntPtr buffer = Marshal.StringToHGlobalAnsi(longText);
-        std.bl longForm;
+        std.basic_string longForm;
         *(IntPtr*)longForm._Bx = buffer;
         longForm._Mysize = (nuint)longText.Length;
         longForm._Myres = (nuint)longText.Length;

@@ -7,7 +7,7 @@ internal unsafe partial class Module1
     /// The AES state, key and IV: the 16-byte block being worked on, the 16-byte key, and the
     /// chaining value of CBC.
     /// </summary>
-    internal static a.kp* State;
+    internal static AesState* State;
     internal static byte* Key;
     internal static byte* Iv;
 
@@ -105,7 +105,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// The SHA-1 compression of one 64-byte block, read big-endian, into the five state words.
     /// </summary>
-    internal static void ajv(CSHA1* context, uint* state, byte* block)
+    internal static void Sha1Transform(CSHA1* context, uint* state, byte* block)
     {
         uint* w = stackalloc uint[80];
         for (int i = 0; i < 16; i++)
@@ -163,7 +163,7 @@ internal unsafe partial class Module1
     /// The managed string of a std::string: the short form is held in place, the long one behind
     /// its pointer.
     /// </summary>
-    internal static string alk(std.bl* str)
+    internal static string MarshalStdString(std.basic_string* str)
     {
         sbyte* text = str->_Myres < 16 ? str->_Bx : *(sbyte**)str->_Bx;
         return new string(text, 0, (int)str->_Mysize);

@@ -126,7 +126,7 @@ internal unsafe partial class Module1
     [DllImport("KERNEL32.dll", CallingConvention = CallingConvention.Winapi, CharSet = CharSet.Unicode, ExactSpelling = false, PreserveSig = true, BestFitMapping = false, SetLastError = true, ThrowOnUnmappableChar = true)]
     unsafe extern internal static void Sleep(uint _As1);
 
-    internal static unsafe int ToUpperChar(com.obberex.e.ae* functor, sbyte value)
+    internal static unsafe int ToUpperChar(com.obberex.e.ToUpperCharFunctor* functor, sbyte value)
     {
         return toupper(value);
     }
@@ -135,7 +135,7 @@ internal unsafe partial class Module1
     /// Only upper-case 'A' to 'F' map to 10 to 15. For example, 'B' gives 11 and '7' gives 7. Every
     /// other character goes through the digit branch, so lower-case input needs ToUpperChar first.
     /// </summary>
-    internal static unsafe byte HexCharToNibble(com.obberex.e.bz* functor, sbyte value)
+    internal static unsafe byte HexCharToNibble(com.obberex.e.HexCharToNibbleFunctor* functor, sbyte value)
     {
         if (value >= 'A' && value <= 'F')
         {
@@ -144,12 +144,12 @@ internal unsafe partial class Module1
         return (byte)(value - '0');
     }
 
-    internal static unsafe int ToUpperChar(com.obberex.f.jc* functor, sbyte value)
+    internal static unsafe int ToUpperChar(com.obberex.f.ToUpperCharFunctor* functor, sbyte value)
     {
         return toupper(value);
     }
 
-    internal static unsafe byte HexCharToNibble(com.obberex.f.jd* functor, sbyte value)
+    internal static unsafe byte HexCharToNibble(com.obberex.f.HexCharToNibbleFunctor* functor, sbyte value)
     {
         if (value >= 'A' && value <= 'F')
         {
@@ -158,12 +158,12 @@ internal unsafe partial class Module1
         return (byte)(value - '0');
     }
 
-    internal static unsafe int ToUpperChar(com.obberex.d.jp* functor, sbyte value)
+    internal static unsafe int ToUpperChar(com.obberex.d.ToUpperCharFunctor* functor, sbyte value)
     {
         return toupper(value);
     }
 
-    internal static unsafe byte HexCharToNibble(com.obberex.d.js* functor, sbyte value)
+    internal static unsafe byte HexCharToNibble(com.obberex.d.HexCharToNibbleFunctor* functor, sbyte value)
     {
         if (value >= 'A' && value <= 'F')
         {
@@ -172,9 +172,9 @@ internal unsafe partial class Module1
         return (byte)(value - '0');
     }
 
-    internal static unsafe string ToManagedString(std.bl* str)
+    internal static unsafe string ToManagedString(std.basic_string* str)
     {
-        return alk(str);
+        return MarshalStdString(str);
     }
 
     internal static unsafe void Sha1Reset(CSHA1* c)
@@ -213,10 +213,10 @@ internal unsafe partial class Module1
             // then read directly from data without copying.
             i = 64 - j;
             memcpy(self + 36 + j, data, i);
-            ajv(c, (uint*)(self + 4), self + 36);
+            Sha1Transform(c, (uint*)(self + 4), self + 36);
             for (; i + 63 < len; i += 64)
             {
-                ajv(c, (uint*)(self + 4), data + i);
+                Sha1Transform(c, (uint*)(self + 4), data + i);
             }
             j = 0;
         }
@@ -624,7 +624,7 @@ internal unsafe partial class Module1
     internal static unsafe void AES128_ECB_encrypt(byte* input, byte* key, byte* output)
     {
         BlockCopy(output, input);
-        State = (a.kp*)output;
+        State = (AesState*)output;
         Key = key;
         KeyExpansion();
         Cipher();
@@ -633,7 +633,7 @@ internal unsafe partial class Module1
     internal static unsafe void AES128_ECB_decrypt(byte* input, byte* key, byte* output)
     {
         BlockCopy(output, input);
-        State = (a.kp*)output;
+        State = (AesState*)output;
         Key = key;
         KeyExpansion();
         InvCipher();
@@ -651,7 +651,7 @@ internal unsafe partial class Module1
     {
         byte remainders = (byte)(length % 16);
         memcpy(output, input, length < 16 ? length : 16);
-        State = (a.kp*)output;
+        State = (AesState*)output;
         // A null key keeps the key set by an earlier call.
         if (key != null)
         {
@@ -671,7 +671,7 @@ internal unsafe partial class Module1
             // this call.
             XorWithIv(input);
             BlockCopy(output, input);
-            State = (a.kp*)output;
+            State = (AesState*)output;
             Cipher();
             // The ciphertext just produced becomes the chaining value for the next block.
             Iv = output;
@@ -683,7 +683,7 @@ internal unsafe partial class Module1
             memcpy(output, input, remainders);
             memset(output + remainders, 0, (uint)(16 - remainders));
             XorWithIv(output);
-            State = (a.kp*)output;
+            State = (AesState*)output;
             Cipher();
         }
     }
@@ -692,7 +692,7 @@ internal unsafe partial class Module1
     {
         byte remainders = (byte)(length % 16);
         memcpy(output, input, length < 16 ? length : 16);
-        State = (a.kp*)output;
+        State = (AesState*)output;
         if (key != null)
         {
             Key = key;
@@ -705,7 +705,7 @@ internal unsafe partial class Module1
         for (uint i = 0; i < length - remainders; i += 16)
         {
             BlockCopy(output, input);
-            State = (a.kp*)output;
+            State = (AesState*)output;
             InvCipher();
             XorWithIv(output);
             // The decryption chaining value is the ciphertext block just read, so the input must
@@ -718,7 +718,7 @@ internal unsafe partial class Module1
         {
             memcpy(output, input, remainders);
             memset(output + remainders, 0, (uint)(16 - remainders));
-            State = (a.kp*)output;
+            State = (AesState*)output;
             InvCipher();
             XorWithIv(output);
         }

@@ -39,15 +39,12 @@ internal unsafe struct MD5_CTX
     internal fixed uint block[16];
 }
 
-namespace a
+/// <summary>
+/// The 16-byte AES state.
+/// </summary>
+internal unsafe struct AesState
 {
-    /// <summary>
-    /// The 16-byte AES state.
-    /// </summary>
-    internal unsafe struct kp
-    {
-        internal fixed byte state[16];
-    }
+    internal fixed byte state[16];
 }
 
 namespace std
@@ -56,7 +53,7 @@ namespace std
     /// The C++ std::string: the text stands in _Bx while its capacity is under 16, otherwise _Bx
     /// holds a pointer to it.
     /// </summary>
-    internal unsafe struct bl
+    internal unsafe struct basic_string
     {
         internal fixed sbyte _Bx[16];
         internal nuint _Mysize;
@@ -67,33 +64,33 @@ namespace std
 // The functors passed to ToUpperChar and HexCharToNibble; they hold nothing.
 namespace com.obberex.d
 {
-    internal struct jp
+    internal struct ToUpperCharFunctor
     {
     }
 
-    internal struct js
+    internal struct HexCharToNibbleFunctor
     {
     }
 }
 
 namespace com.obberex.e
 {
-    internal struct ae
+    internal struct ToUpperCharFunctor
     {
     }
 
-    internal struct bz
+    internal struct HexCharToNibbleFunctor
     {
     }
 }
 
 namespace com.obberex.f
 {
-    internal struct jc
+    internal struct ToUpperCharFunctor
     {
     }
 
-    internal struct jd
+    internal struct HexCharToNibbleFunctor
     {
     }
 }
