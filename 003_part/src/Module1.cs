@@ -49,22 +49,22 @@ internal unsafe partial class Module1
     [SecurityCritical]
     [SuppressUnmanagedCodeSecurity]
     [DllImport("KERNEL32.dll", CallingConvention = CallingConvention.Winapi, CharSet = CharSet.Unicode, ExactSpelling = false, PreserveSig = true, BestFitMapping = false, SetLastError = true, ThrowOnUnmappableChar = true)]
-    unsafe extern internal static int CloseHandle(void* _As1);
+    unsafe extern internal static int CloseHandle(void* _HObject);
 
     [SecurityCritical]
     [SuppressUnmanagedCodeSecurity]
     [DllImport("KERNEL32.dll", CallingConvention = CallingConvention.Winapi, CharSet = CharSet.Unicode, ExactSpelling = false, PreserveSig = true, BestFitMapping = false, SetLastError = true, ThrowOnUnmappableChar = true)]
-    unsafe extern internal static int DeviceIoControl(void* _As1, uint _As2, void* _As3, uint _As4, void* _As5, uint _As6, uint* _As7, _OVERLAPPED* _As8);
+    unsafe extern internal static int DeviceIoControl(void* _HDevice, uint _DWIoControlCode, void* _LpInBuffer, uint _NInBufferSize, void* _LpOutBuffer, uint _NOutBufferSize, uint* _LpBytesReturned, _OVERLAPPED* _LpOverlapped);
 
     [SecurityCritical]
     [SuppressUnmanagedCodeSecurity]
     [DllImport("KERNEL32.dll", CallingConvention = CallingConvention.Winapi, CharSet = CharSet.Ansi, ExactSpelling = false, PreserveSig = true, BestFitMapping = false, SetLastError = true, ThrowOnUnmappableChar = true)]
-    unsafe extern internal static int GetVolumeInformationA(sbyte* _As1, sbyte* _As2, uint _As3, uint* _As4, uint* _As5, uint* _As6, sbyte* _As7, uint _As8);
+    unsafe extern internal static int GetVolumeInformationA(sbyte* _LpRootPathName, sbyte* _LpVolumeNameBuffer, uint _NVolumeNameSize, uint* _LpVolumeSerialNumber, uint* _LpMaximumComponentLength, uint* _LpFileSystemFlags, sbyte* _LpFileSystemNameBuffer, uint _NFileSystemNameSize);
 
     [SecurityCritical]
     [SuppressUnmanagedCodeSecurity]
     [DllImport("KERNEL32.dll", CallingConvention = CallingConvention.Winapi, CharSet = CharSet.Ansi, ExactSpelling = false, PreserveSig = true, BestFitMapping = false, SetLastError = true, ThrowOnUnmappableChar = true)]
-    unsafe extern internal static void* CreateFileA(sbyte* _As1, uint _As2, uint _As3, _SECURITY_ATTRIBUTES* _As4, uint _As5, uint _As6, void* _As7);
+    unsafe extern internal static void* CreateFileA(sbyte* _LpFileName, uint _DWDesiredAccess, uint _DWShareMode, _SECURITY_ATTRIBUTES* _LpSecurityAttributes, uint _DWCreationDisposition, uint _DWFlagsAndAttributes, void* _HTemplateFile);
 
     [SecurityCritical]
     [SuppressUnmanagedCodeSecurity]
@@ -124,7 +124,7 @@ internal unsafe partial class Module1
     [SecurityCritical]
     [SuppressUnmanagedCodeSecurity]
     [DllImport("KERNEL32.dll", CallingConvention = CallingConvention.Winapi, CharSet = CharSet.Unicode, ExactSpelling = false, PreserveSig = true, BestFitMapping = false, SetLastError = true, ThrowOnUnmappableChar = true)]
-    unsafe extern internal static void Sleep(uint _As1);
+    unsafe extern internal static void Sleep(uint _DWMilliseconds);
 
     internal static unsafe int ToUpperChar(com.obberex.e.ToUpperCharFunctor* functor, sbyte value)
     {
