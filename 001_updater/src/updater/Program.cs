@@ -25,7 +25,7 @@ namespace updater
                 OSSUpdater.strlist = args[0].Split(',');
                 Curprocessname = OSSUpdater.strlist[2];
                 OSSUpdater.NewVersionFile = OSSUpdater.strlist[0];
-                switch (OSSUpdater.strlist[1].ToString())
+                switch (OSSUpdater.strlist[1])
                 {
                     case "0": VersionFile = "test"; break;
                     case "1": VersionFile = "release"; break;

@@ -50,7 +50,7 @@ namespace update.Download
 
 		void FrmUpdate_Load(object sender, EventArgs e)
 		{
-			NewVersion1.Text = "V" + OSSUpdater.NewVersionFile.ToString();
+			NewVersion1.Text = "V" + OSSUpdater.NewVersionFile;
 			updateresult = true;
 			RateStype();
 			KillMainProgram();
@@ -75,8 +75,7 @@ namespace update.Download
 		//安装完成文次，页面5秒后关闭
 		private void InitTimer()
 		{
-			int t = 5000;  //设置定时间隔(毫秒为单位)       
-			timerstart = new System.Timers.Timer(t);
+			timerstart = new System.Timers.Timer(5000);  //设置定时间隔(毫秒为单位)
 			timerstart.AutoReset = false;
 			timerstart.SynchronizingObject = this;
 			timerstart.Enabled = true;
@@ -121,14 +120,14 @@ namespace update.Download
 		//升级文件
 		public void DeployFile()
 		{
-            for (int fileIndex = OSSUpdater.strlist.Length, i = 3; i < fileIndex; i++)
+            for (int argCount = OSSUpdater.strlist.Length, i = 3; i < argCount; i++)
             {
-                string fileName = OSSUpdater.strlist[i];
-                if (CopyFile(fileName) == false)
+                string version = OSSUpdater.strlist[i];
+                if (CopyFile(version) == false)
                 {
                     updateresult = false;
                 }
-                rates = Convert.ToInt32((i + 1) * 100 / fileIndex).ToString();
+                rates = ((i + 1) * 100 / argCount).ToString();
             }
         }
         
@@ -140,15 +139,15 @@ namespace update.Download
 			Thread.Sleep(743);			
 			try
 			{
-               string newAddress=Directory.GetCurrentDirectory()+"\\"+updater.Program.Curprocessname;
-                string oldAddress = Directory.GetCurrentDirectory() + "\\" + updater.Program.Curprocessname+".config";
-                if (File.Exists(newAddress))
+               string processFile=Directory.GetCurrentDirectory()+"\\"+updater.Program.Curprocessname;
+                string configFile = Directory.GetCurrentDirectory() + "\\" + updater.Program.Curprocessname+".config";
+                if (File.Exists(processFile))
                 {
-                    File.Delete(newAddress);
+                    File.Delete(processFile);
                 }
-                if (File.Exists(oldAddress))
+                if (File.Exists(configFile))
                 {
-                    File.Delete(oldAddress);
+                    File.Delete(configFile);
                 }
             }
                 catch (Exception)
@@ -185,9 +184,9 @@ namespace update.Download
 
 
 		//升级文件  
-		bool CopyFile(string item)
+		bool CopyFile(string version)
         {
-			string sourcePath = UpdateHelper.GetCacheDirectory(item);
+			string sourcePath = UpdateHelper.GetCacheDirectory(version);
             string targetPath = System.Windows.Forms.Application.StartupPath;
 			char[] unsafeChars = new char[] { '"', '%', '\r', '\n' };
 			if ((sourcePath != null && sourcePath.IndexOfAny(unsafeChars) >= 0) || (targetPath != null && targetPath.IndexOfAny(unsafeChars) >= 0))

@@ -61,8 +61,7 @@ namespace updater.Common
         {
             byte[] bs = Encoding.Default.GetBytes(sign);
             bs = new SHA1CryptoServiceProvider().ComputeHash(bs);
-            string result = BitConverter.ToString(bs).Replace("-", "");
-            return result;
+            return BitConverter.ToString(bs).Replace("-", "");
         }
 
         /// <summary>

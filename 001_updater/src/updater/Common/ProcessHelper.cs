@@ -18,11 +18,11 @@ namespace updater.Common
                 return;
             }
             var processes = Process.GetProcesses();
-            foreach (var processss in processes)
+            foreach (var process in processes)
             {
-                if (string.Equals(processss.ProcessName, processName, StringComparison.OrdinalIgnoreCase))
+                if (string.Equals(process.ProcessName, processName, StringComparison.OrdinalIgnoreCase))
                 {
-                    processss.Kill();
+                    process.Kill();
                 }
             }
         }
@@ -61,18 +61,18 @@ namespace updater.Common
         /// <summary>
         /// 启动进行
         /// </summary>
-        /// <param name="porcessFileFullName"></param>
+        /// <param name="processFileFullName"></param>
         /// <param name="argument"></param>
-        public static void StartProcess(string porcessFileFullName, string argument)
+        public static void StartProcess(string processFileFullName, string argument)
         {
-            if (!File.Exists(porcessFileFullName))
+            if (!File.Exists(processFileFullName))
             {
-                Logger.WriteLog("指定的可执行文件不存在:" + porcessFileFullName);
+                Logger.WriteLog("指定的可执行文件不存在:" + processFileFullName);
                 return;
             }
             using (var process = new Process())
             {
-                process.StartInfo.FileName = porcessFileFullName;
+                process.StartInfo.FileName = processFileFullName;
                 process.StartInfo.Arguments = argument;
                 process.StartInfo.UseShellExecute = false;
                 process.StartInfo.RedirectStandardInput = false;
