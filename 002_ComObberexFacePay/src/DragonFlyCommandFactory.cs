@@ -1,5 +1,3 @@
-using Com.Obberex.FacePay;
-
 namespace Com.Obberex.FacePay
 {
     public sealed class DragonFlyCommandFactory
