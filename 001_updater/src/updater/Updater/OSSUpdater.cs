@@ -102,7 +102,6 @@ namespace updater.Updater {
                         while ((iBytesRead = stream.Read(buffer, 0, 1024)) != 0) {
                             fsw.Write(buffer, 0, iBytesRead);
                         }
-                        fsw.Close();
                     }
                 }
             } catch (System.Exception e) {
